@@ -1,0 +1,7 @@
+namespace IntegracaoApiFastChannel.Entity
+{
+    public class RequestParams
+    {
+        public int OrderId { get; set; }
+    }
+}
