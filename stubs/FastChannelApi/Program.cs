@@ -67,7 +67,7 @@ bool Autorizado(HttpRequest request)
 
 app.MapPost("/token", async (HttpRequest request) =>
 {
-    IFormCollection form = await request.ReadFormAsync();
+    IFormCollection form = request.HasFormContentType ? await request.ReadFormAsync() : FormCollection.Empty;
     if (form["grant_type"] != "client_credentials" || form["client_id"] != config["ClientId"] || form["client_secret"] != config["ClientSecret"])
         return Erro(400, "grant_type, client_id ou client_secret inválido");
 
