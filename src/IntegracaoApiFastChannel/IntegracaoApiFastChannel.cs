@@ -122,16 +122,16 @@ namespace IntegracaoApiFastChannel
 
                     var payloadJson = JsonConvert.SerializeObject(statusRequest, Formatting.None);
 
-                    HttpWebResponse responsestream;
+                    HttpWebResponse response;
                     using (var streamWriter = new StreamWriter(httpWReq.GetRequestStream()))
                     {
                         streamWriter.Write(payloadJson);
                         streamWriter.Flush();
                         streamWriter.Close();
                     }
-                    responsestream = (HttpWebResponse)httpWReq.GetResponse();
+                    response = (HttpWebResponse)httpWReq.GetResponse();
 
-                    using (var streamReader = new StreamReader(responsestream.GetResponseStream()))
+                    using (var streamReader = new StreamReader(response.GetResponseStream()))
                     {
 
                         var resultJson = streamReader.ReadToEnd();
@@ -204,11 +204,11 @@ namespace IntegracaoApiFastChannel
 
                     httpWReq.Headers.Add("subscription-key", subscriptionKeyFastChannel);
 
-                    HttpWebResponse responsestream;
+                    HttpWebResponse response;
 
-                    responsestream = (HttpWebResponse)httpWReq.GetResponse();
+                    response = (HttpWebResponse)httpWReq.GetResponse();
 
-                    using (var streamReader = new StreamReader(responsestream.GetResponseStream()))
+                    using (var streamReader = new StreamReader(response.GetResponseStream()))
                     {
 
                         var resultJson = streamReader.ReadToEnd();
@@ -281,16 +281,16 @@ namespace IntegracaoApiFastChannel
 
                     var payloadJson = JsonConvert.SerializeObject(pricesRequest, Formatting.None);
 
-                    HttpWebResponse responsestream;
+                    HttpWebResponse response;
                     using (var streamWriter = new StreamWriter(httpWReq.GetRequestStream()))
                     {
                         streamWriter.Write(payloadJson);
                         streamWriter.Flush();
                         streamWriter.Close();
                     }
-                    responsestream = (HttpWebResponse)httpWReq.GetResponse();
+                    response = (HttpWebResponse)httpWReq.GetResponse();
 
-                    using (var streamReader = new StreamReader(responsestream.GetResponseStream()))
+                    using (var streamReader = new StreamReader(response.GetResponseStream()))
                     {
                          
                         var resultJson = streamReader.ReadToEnd();
